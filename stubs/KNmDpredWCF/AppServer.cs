@@ -51,15 +51,21 @@ namespace KNmDpredWCF
             return records;
         }
 
+        // AS_ApplyUpdates and AS_Execute create the provider on its first records.
+        static void Add(string provider, IEnumerable<string> records)
+        {
+            lock (Providers)
+            {
+                if (!Providers.ContainsKey(provider))
+                    Providers[provider] = new List<string>();
+                Providers[provider].AddRange(records);
+            }
+        }
+
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             Log("AS_ApplyUpdates");
-            lock (Providers)
-            {
-                if (!Providers.ContainsKey(ProviderName))
-                    Providers[ProviderName] = new List<string>();
-                Providers[ProviderName].AddRange(((string)Delta).Split('\n'));
-            }
+            Add(ProviderName, ((string)Delta).Split('\n'));
             ErrorCount = 0;
             return null;
         }
@@ -69,11 +75,10 @@ namespace KNmDpredWCF
             Log("AS_GetRecords");
             lock (Providers)
             {
-                var found = Records(ProviderName).Where(r => r.Contains(CommandText)).ToList();
-                if (Count != -1)
-                    found = found.Take(Count).ToList();
-                RecsOut = found.Count;
-                return string.Join("\n", found);
+                var found = Records(ProviderName).Where(r => r.Contains(CommandText));
+                var taken = (Count == -1 ? found : found.Take(Count)).ToList();
+                RecsOut = taken.Count;
+                return string.Join("\n", taken);
             }
         }
 
@@ -109,12 +114,7 @@ namespace KNmDpredWCF
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
             Log("AS_Execute");
-            lock (Providers)
-            {
-                if (!Providers.ContainsKey(ProviderName))
-                    Providers[ProviderName] = new List<string>();
-                Providers[ProviderName].Add(CommandText);
-            }
+            Add(ProviderName, new[] { CommandText });
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
