@@ -54,10 +54,9 @@ namespace KNmDpredBD
 
         /// <summary>
         /// Rebuilds the channel and logs in again with the saved arguments, because the service
-        /// contract needs a session and a new channel starts a new one. Only a return value of 1
-        /// from ProgramLogin counts as failure. A communication error or timeout during this login
-        /// makes ProgramLogin return 0, so the caller's retry then runs on a channel that is not
-        /// logged in.
+        /// contract needs a session and a new channel starts a new one. A return value of 1 from
+        /// ProgramLogin, a rejected login or a communication error or timeout during it, raises a
+        /// COMException with its message instead of the caller's retry.
         /// </summary>
         private void InicializaServer()
         {
@@ -362,9 +361,9 @@ namespace KNmDpredBD
         #endregion
 
         /// <summary>
-        /// Result codes: 1 means a login the service rejected, with the reason in p_txtError. 0 is
-        /// returned both by the service and on a transport error or timeout, and in those two cases
-        /// p_data_out is set to the integer 0, not an array.
+        /// Result codes: 1 means a login the service rejected, with the reason in p_txtError, or a
+        /// transport error or timeout, with its message in p_txtError and p_data_out set to the
+        /// integer 0, not an array. 0 is returned only by the service.
         /// </summary>
         public int ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError)
         {
@@ -391,14 +390,14 @@ namespace KNmDpredBD
                 p_data_out = 0;
                 p_txtError = ex.Message;
 
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
 
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -744,8 +743,8 @@ namespace KNmDpredBD
         }
 
         /// <summary>
-        /// Each call builds a new channel and leaves the previous one without closing or aborting
-        /// it. Only the channel in use when Dispose runs gets shut down.
+        /// Each call builds a new channel, then aborts the previous one, which may already have
+        /// failed, so the old session does not stay open.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
@@ -753,6 +752,8 @@ namespace KNmDpredBD
             g_valueB = valueB;
 
             var service = new ServiceWrapper<IKNmDpredWCF>(valueA,valueB);
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = service.Channel;
         }
 
