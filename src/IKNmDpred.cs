@@ -17,7 +17,7 @@ namespace KNmDpredBD
         /// <summary>
         /// Must be called before any other member, since it creates the channel the others use.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -43,8 +43,8 @@ namespace KNmDpredBD
         /// Connection arguments from the last Set_Appserver call, reused by InicializaServer to
         /// build a new channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         
 
         public KNmDpred()
@@ -60,7 +60,7 @@ namespace KNmDpredBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // ProgramLogin writes g_data_in back to the same value it already holds, so the saved
             // login payload stays the same.
@@ -746,12 +746,12 @@ namespace KNmDpredBD
         /// Each call builds a new channel, then aborts the previous one, which may already have
         /// failed, so the old session does not stay open.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
-            var service = new ServiceWrapper<IKNmDpredWCF>(valueA,valueB);
+            var service = new ServiceWrapper<IKNmDpredWCF>(host,port);
             if (com != null)
                 ((IClientChannel)com).Abort();
             com = service.Channel;
